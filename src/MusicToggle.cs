@@ -1,0 +1,20 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class MusicToggle : MonoBehaviour
+{
+    public Toggle musicToggle;
+
+    void OnEnable()
+    {
+        // The toggle is set from the saved value before the listener is added, so this assignment
+        // does not call updateMusic.
+        musicToggle.isOn = CustomUnitySingletonPersistent<SoundManager>.Instance.musicEnabled;
+        musicToggle.onValueChanged.AddListener(updateMusic);
+    }
+
+    public void updateMusic(bool newValue)
+    {
+        CustomUnitySingletonPersistent<SoundManager>.Instance.musicEnabled = musicToggle.isOn;
+    }
+}
