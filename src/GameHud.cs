@@ -348,7 +348,7 @@ public class GameHud : CustomUnitySingleton<GameHud>
     {
         get
         {
-            int starsNum = (statistics[DataManager.Instance.currentLevel].GetCurrentCarPosition() == 1) ? 3 : (statistics[DataManager.Instance.currentLevelNormal].GetCurrentCarPosition() == 2) ? 2 : (statistics[DataManager.Instance.currentLevel].GetCurrentCarPosition() == 3) ? 1 : 0;
+            int starsNum = (statistics[DataManager.Instance.currentLevel].GetCurrentCarPosition() == 1) ? 3 : (statistics[DataManager.Instance.currentLevel].GetCurrentCarPosition() == 2) ? 2 : (statistics[DataManager.Instance.currentLevel].GetCurrentCarPosition() == 3) ? 1 : 0;
             return starsNum;
         }
     }

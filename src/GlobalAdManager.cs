@@ -251,10 +251,14 @@ public class GlobalAdManager : PersistentLocalSingleton<GlobalAdManager>
 
             if (adPlacement == REAWRD_ZONE_ID)
             {
-                HeyzapHandler.Instance.OnRewardedVideoAdAudioFinished += (String a) =>
+                // The handler removes itself, so a later video does not run this reward again.
+                Action<String> handler = null;
+                handler = (String a) =>
                 {
+                    HeyzapHandler.Instance.OnRewardedVideoAdAudioFinished -= handler;
                     onFinished();
                 };
+                HeyzapHandler.Instance.OnRewardedVideoAdAudioFinished += handler;
 
                 HeyzapHandler.Instance.ShowRewardedVideoAds();
             }

@@ -102,8 +102,8 @@ public class LevelSelect : MonoBehaviour
 
                 PersistentLocalSingleton<GlobalAdManager>.Instance.showVideoAds(() =>
                 {
-                    levelsTable.elementsList[index].GetComponent<LevelButton>().updateButton(index, DataManager.Instance.isLevelActive(currentPack, index), DataManager.Instance.persistentObject.starsLevels[DataManager.Instance.getLevelNormal(index)]);
                     DataManager.Instance.unlockLevel(currentPack, index);
+                    levelsTable.elementsList[index].GetComponent<LevelButton>().updateButton(index, DataManager.Instance.isLevelActive(currentPack, index), DataManager.Instance.persistentObject.starsLevels[DataManager.Instance.getLevelNormal(index)]);
                 }, "rewardedVideo");
             }
         }

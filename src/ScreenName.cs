@@ -1,0 +1,6 @@
+public enum ScreenName
+{
+    Titlescreen = 0,
+    Garage,
+    Game
+}

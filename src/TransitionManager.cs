@@ -1,0 +1,9 @@
+using UnityEngine.SceneManagement;
+
+public class TransitionManager : CustomUnitySingletonPersistent<TransitionManager>
+{
+    public void navigateToScene(string sceneName)
+    {
+        SceneManager.LoadScene(sceneName);
+    }
+}

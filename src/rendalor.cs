@@ -1,0 +1,6 @@
+/// <summary>
+/// LevelSelect uses this namespace; nothing in it is used.
+/// </summary>
+namespace rendalor
+{
+}
