@@ -20,7 +20,9 @@ public class AdsHandler : MonoBehaviour
 
     void Awake()
     {
+        // The SDK's handler lives for the whole game, across scene loads.
         instance = this;
+        DontDestroyOnLoad(gameObject);
     }
 
     public void LoadAd()

@@ -28,7 +28,9 @@ public class HeyzapHandler : MonoBehaviour
 
     void Awake()
     {
+        // The SDK's handler lives for the whole game, across scene loads.
         instance = this;
+        DontDestroyOnLoad(gameObject);
     }
 
     public bool IsInterstitialAvailable()
