@@ -111,7 +111,7 @@ public static class Program
 		return go;
 	}
 
-	/// <summary>The active objects under go, one a line, with their labels and toggle states.</summary>
+	/// <summary>The active objects under go, one a line, with their labels, toggle states and materials.</summary>
 	static void show(GameObject go, int depth)
 	{
 		if (!go.activeInHierarchy) return;
@@ -121,6 +121,8 @@ public static class Program
 		Toggle toggle = go.GetComponent<Toggle>();
 		if (toggle != null) line.Append(toggle.isOn ? " [on]" : " [off]");
 		if (go.GetComponent<Button>() != null) line.Append(" (button)");
+		Renderer renderer = go.GetComponent<Renderer>();
+		if (renderer != null && renderer.sharedMaterial != null) line.Append(" {" + renderer.sharedMaterial.name + "}");
 		Console.WriteLine(line);
 		foreach (Transform child in go.transform) show(child.gameObject, depth + 1);
 	}

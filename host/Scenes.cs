@@ -265,7 +265,7 @@ public static class Scenes
 		hud.wrongWay = obj("WrongWay", panel, false);
 		hud.raceCounterParent = obj("Counter", panel, false);
 		hud.raceCounter = label("Text", hud.raceCounterParent);
-		GameObject parking = obj("ParkingBar", panel, false);
+		GameObject parking = obj("ParkingBar", panel);
 		ParkingBar parkingBar = parking.AddComponent<ParkingBar>();
 		parkingBar.countDownObject = obj("CountDown", parking);
 		parkingBar.progressBar = obj("Progress", parking).AddComponent<Slider>();
