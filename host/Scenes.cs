@@ -91,6 +91,7 @@ public static class Scenes
 	static GameObject buildTitle(GameObject ui)
 	{
 		GameObject title = obj("Title", ui, false);
+		title.AddComponent<TitleBanner>();
 		GameObject levels = obj("LevelSelect", title, false);
 		button("Play", title, () => UserInterface.Instance.goToPanel(levels));
 		obj("Music", title).AddComponent<MusicToggle>().musicToggle = obj("Toggle", title).AddComponent<Toggle>();
