@@ -11,7 +11,8 @@ public static class Scenes
 	public const string FIRST = "Preloader";
 	public const string SHOWROOM = "Showroom";
 	const int CARS = 4;
-	const int UPGRADES = 3;
+	// Garage prices one upgrade a car (upgradeCarPrices[car, upgrade - 1]): levels 0 and 1.
+	const int UPGRADES = 2;
 
 	public static void register()
 	{

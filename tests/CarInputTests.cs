@@ -1,0 +1,117 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>IRDSPlayerControls on a player's car as host/ builds it, held still in the air.</summary>
+public class CarInputTests : Game
+{
+	readonly GameObject car;
+	IRDSPlayerControls controls { get { return car.GetComponent<IRDSPlayerControls>(); } }
+	IRDSCarControllInput input { get { return car.GetComponent<IRDSCarControllInput>(); } }
+
+	public CarInputTests() { car = CarPrefabs.build("Car", true); }
+
+	void drive()
+	{
+		car.SetActive(true);
+		car.GetComponent<Rigidbody>().isKinematic = true;
+	}
+
+	[Fact]
+	public void keyboardRampsFollowTheirTimesAndTheSpeed()
+	{
+		drive();
+		Input.holdKey(KeyCode.UpArrow, true);
+		Input.holdKey(KeyCode.RightArrow, true);
+		Input.holdKey(KeyCode.Space, true);
+		Engine.frames(30);
+		Assert.Equal(0.6f, input.inputTorque, 3);
+		Assert.Equal(0.5f, input.inputSteer, 3);
+		Assert.Equal(0.6f, input.handbrake, 3);
+		Input.holdKey(KeyCode.UpArrow, false);
+		Input.holdKey(KeyCode.RightArrow, false);
+		Input.holdKey(KeyCode.Space, false);
+		Engine.frame();
+		// Back to centre at 1 / 0.6 s, three times as fast from 0.5 off it.
+		Assert.Equal(0.4f, input.inputSteer, 3);
+		Assert.Equal(0.56f, input.inputTorque, 3);
+		Assert.Equal(0.58f, input.handbrake, 3);
+		Engine.frames(30);
+		car.GetComponent<Rigidbody>().velocity = new Vector3(0, 0, 20);
+		Input.holdKey(KeyCode.LeftArrow, true);
+		Engine.frames(10);
+		// 1 / (1.2 + 0.1 * 20) = 0.3125 a second at 20 m/s.
+		Assert.Equal(-0.0625f, input.inputSteer, 3);
+	}
+
+	[Fact]
+	public void analoguePedalsMapFromRestToFullTravel()
+	{
+		controls.controlType = IRDSPlayerControls.ControlType.Analogue;
+		drive();
+		Input.setAxis("Vertical1", 0);
+		Input.setAxis("Vertical2", 1);
+		Input.setAxis("Clutch", 0.6f);
+		Engine.frames(10);
+		Assert.Equal(0.2f, input.inputTorque, 3);
+		Assert.Equal(1f, input.brake, 3);
+		// A pedal at 0.8 times the clutch ramp, 0.4 after 10 frames.
+		Assert.Equal(0.32f, input.inputClutch, 3);
+	}
+
+	[Fact]
+	public void zeroRampTimesSurviveAFrameThatTakesNoTime()
+	{
+		controls.throttleTime = 0;
+		controls.clutchReleaseTime = 0;
+		drive();
+		Input.holdKey(KeyCode.UpArrow, true);
+		Engine.frame(0f);
+		Engine.frame();
+		Assert.Equal(1f, input.inputTorque);
+		Assert.Equal(1f, input.inputClutch);
+	}
+
+	[Fact]
+	public void gearShifterButtonsSelectGearsSkippingNeutral()
+	{
+		controls.controlType = IRDSPlayerControls.ControlType.Analogue;
+		controls.useGearShifter = true;
+		controls.gearShifterButtons = Enumerable.Range(0, 8).Select(i => "Gear" + i).ToList();
+		car.GetComponent<IRDSDrivetrain>().automatic = false;
+		drive();
+		int[] gears = new int[4];
+		string[] held = { null, "Gear0", "Gear2", "Gear7" };
+		for (int i = 0; i < held.Length; i++)
+		{
+			if (held[i] != null) Input.holdButton(held[i], true);
+			Engine.frame();
+			gears[i] = car.GetComponent<IRDSDrivetrain>().gear;
+			if (held[i] != null) Input.holdButton(held[i], false);
+		}
+		Assert.Equal(new[] { 1, 0, 3, 6 }, gears);
+	}
+	[Fact]
+	public void touchButtonsRampWhileTouchedAndZeroWhenLetGo()
+	{
+		controls.controlType = IRDSPlayerControls.ControlType.Mobile;
+		controls.mobileControls.Add(new IRDSPlayerControls.IRDSMobileControlers
+		{
+			mobileType = IRDSPlayerControls.MobileType.ButtonsSteering,
+			accelIcon = new Texture2D(50, 50), accelPos = new Vector2(0.5f, 0.5f),
+			lbuttonSteering = new Texture2D(50, 50), lbuttonSteeringPos = new Vector2(0.1f, 0.5f)
+		});
+		drive();
+		for (int i = 0; i < 12; i++)
+		{
+			Input.addTouch(new Vector2(530, 400), TouchPhase.Stationary);
+			Input.addTouch(new Vector2(120, 400), TouchPhase.Stationary);
+			Engine.frame();
+		}
+		Assert.Equal(0.24f, input.inputTorque, 3);
+		Assert.Equal(-0.2f, input.inputSteer, 3);
+		Engine.frame();
+		Assert.Equal(0f, input.inputTorque);
+		Assert.Equal(0f, input.inputSteer);
+	}
+}
