@@ -224,8 +224,6 @@ namespace UnityEngine
                 if (gameObject != null && gameObject.activeInHierarchy) Engine.enabledChanged(this, value);
             }
         }
-
-        public bool isActiveAndEnabled { get { return _enabled && gameObject.activeInHierarchy; } }
     }
 
     /// <summary>Scripts: the engine calls their messages (Awake, OnEnable, Start, FixedUpdate, Update, ...) by name.</summary>

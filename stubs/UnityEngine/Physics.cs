@@ -10,7 +10,6 @@ namespace UnityEngine
     public class PhysicMaterial : Object
     {
         public float dynamicFriction = 0.6f;
-        public float staticFriction = 0.6f;
 
         public PhysicMaterial(string name) { this.name = name; }
     }
@@ -82,7 +81,6 @@ namespace UnityEngine
         public Vector3 angularVelocity;
         public Vector3 centerOfMass;
         public bool isKinematic;
-        public bool useGravity = true;
         private Vector3 force;
         private Vector3 torque;
 
@@ -120,7 +118,7 @@ namespace UnityEngine
                 if (!body.gameObject.activeInHierarchy) continue;
                 if (!body.isKinematic)
                 {
-                    body.velocity += (body.force / body.mass + (body.useGravity ? Physics.gravity : Vector3.zero)) * dt;
+                    body.velocity += (body.force / body.mass + Physics.gravity) * dt;
                     body.transform.position += body.velocity * dt;
                 }
                 body.force = Vector3.zero;
@@ -149,11 +147,7 @@ namespace UnityEngine
     {
         public Vector3 point;
         public Vector3 normal;
-        public Vector3 forwardDir;
-        public Vector3 sidewaysDir;
         public float force;
-        public float forwardSlip;
-        public float sidewaysSlip;
         public Collider collider;
     }
 
@@ -183,8 +177,6 @@ namespace UnityEngine
             if (!Physics.Raycast(transform.position, -transform.up, out ray, radius + suspensionDistance)) return false;
             hit.point = ray.point;
             hit.normal = ray.normal;
-            hit.forwardDir = transform.forward;
-            hit.sidewaysDir = transform.right;
             hit.collider = ray.collider;
             // The spring's push at this compression.
             float compression = suspensionDistance > 0f ? 1f - (ray.distance - radius) / suspensionDistance : 1f;

@@ -49,7 +49,6 @@ namespace UnityEngine
     {
         public Vector2 position;
         public TouchPhase phase;
-        public int fingerId;
     }
 
     public static class Input
@@ -101,7 +100,7 @@ namespace UnityEngine
         /// <summary>Host side: a touch for the next frame.</summary>
         public static void addTouch(Vector2 position, TouchPhase phase)
         {
-            touches.Add(new Touch { position = position, phase = phase, fingerId = touches.Count });
+            touches.Add(new Touch { position = position, phase = phase });
         }
 
         internal static void endFrame()
@@ -221,10 +220,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random generator = new System.Random();
-
-        /// <summary>Host side: makes the following numbers repeat for a seed.</summary>
-        public static void InitState(int seed) { generator = new System.Random(seed); }
+        static readonly System.Random generator = new System.Random();
 
         /// <summary>min included, max excluded.</summary>
         public static int Range(int min, int max) { return max <= min ? min : generator.Next(min, max); }
