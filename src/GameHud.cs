@@ -318,12 +318,14 @@ public class GameHud : CustomUnitySingleton<GameHud>
 
     #region IRDS METHODS
     /// <summary>
-    /// Starts a race: sets Game state, starts the statistics for the current level, gathers cars by
-    /// tag and arms the countdown.
+    /// Starts a race: sets Game state, reads and initializes the current level, starts the
+    /// statistics for the current level, gathers cars by tag and arms the countdown.
     /// </summary>
     void mUpdate()
     {
         currentState = GameHud.ParkingState.Game;
+        currentLevel = LevelContainer.Instance.currentLevel;
+        currentLevel.initialize();
         statistics[DataManager.Instance.currentLevel].StartTheRace();
 
         player = GameObject.FindGameObjectWithTag("Player");

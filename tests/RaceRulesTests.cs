@@ -82,6 +82,19 @@ public class RaceRulesTests : Game
 		Assert.True(shown("UI/Game/Hud"));
 	}
 
+	[Fact]
+	public void continueFromAWinRacesTheNextLevelUnderItsOwnRules()
+	{
+		race();
+		LevelContainer.Instance.levels[1].timeLimit = 1;
+		player.transform.position = new Vector3(0, 0, player.GetComponent<IRDSCarControllerAI>().startLineZ + 2 * IRDSWPManager.lapLength + 1);
+		Engine.frames(30);
+		click("UI/Game/CompletePanel/Continue", 120);
+		Assert.Equal(1, data.currentLevel);
+		Assert.True(shown("UI/Game/HitContinuePanel"));
+		Assert.Equal("Time over", text("UI/Game/HitContinuePanel/Title"));
+	}
+
 	[Theory]
 	[InlineData("Menu", "UI/Title/Play")]
 	[InlineData("Level", "UI/Title/Play")]
