@@ -106,12 +106,12 @@ public static class Program
 
 	static GameObject shown(string path)
 	{
-		GameObject go = Engine.find(path);
-		if (go == null || !go.activeInHierarchy) throw new ArgumentException(path + " is not shown");
+		GameObject go = Engine.find(path, true);
+		if (go == null) throw new ArgumentException(path + " is not shown");
 		return go;
 	}
 
-	/// <summary>The active objects under go, one a line, with their labels, toggle states and materials.</summary>
+	/// <summary>The active objects under go, one a line, with their labels, toggle states, materials, places and scales.</summary>
 	static void show(GameObject go, int depth)
 	{
 		if (!go.activeInHierarchy) return;
@@ -123,6 +123,8 @@ public static class Program
 		if (go.GetComponent<Button>() != null) line.Append(" (button)");
 		Renderer renderer = go.GetComponent<Renderer>();
 		if (renderer != null && renderer.sharedMaterial != null) line.Append(" {" + renderer.sharedMaterial.name + "}");
+		if (go.transform.position != Vector3.zero) line.Append(" at " + go.transform.position);
+		if (go.transform.localScale != Vector3.one) line.Append(" scale " + go.transform.localScale);
 		Console.WriteLine(line);
 		foreach (Transform child in go.transform) show(child.gameObject, depth + 1);
 	}

@@ -305,16 +305,15 @@ namespace UnityEngine
             PlayerPrefs.reload();
         }
 
-        /// <summary>An object by the names on its path from its root, e.g. "UI/Garage/Buy".</summary>
-        public static GameObject find(string path)
+        /// <summary>An object by the names on its path from its root, e.g. "UI/Garage/Buy"; with shown, the first one that is active.</summary>
+        public static GameObject find(string path, bool shown = false)
         {
             string[] parts = path.Split(new[] { '/' }, 2);
             foreach (GameObject go in liveObjects())
             {
                 if (go.transform.parent != null || go.name != parts[0]) continue;
-                if (parts.Length == 1) return go;
-                Transform t = go.transform.Find(parts[1]);
-                if (t != null) return t.gameObject;
+                Transform t = parts.Length == 1 ? go.transform : go.transform.Find(parts[1]);
+                if (t != null && (!shown || t.gameObject.activeInHierarchy)) return t.gameObject;
             }
             return null;
         }
