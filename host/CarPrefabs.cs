@@ -4,6 +4,7 @@
 // IRDSDrivetrain, IRDSCarControllerAI, IRDSCarVisuals) and EVP.VehicleController; four IRDSWheel
 // children (each with its Tire and Caliper) and a centre of mass. The root's origin is on the
 // ground under the car; the wheels use the ray suspension of IRDSWheel.
+using System;
 using UnityEngine;
 
 public static class CarPrefabs
@@ -15,7 +16,7 @@ public static class CarPrefabs
 	const float halfTrack = 0.8f;
 	const float halfWheelbase = 1.3f;
 
-	/// <summary>An inactive car prefab named name; player: driven by the keys (IRDSPlayerControls, keyboard), else by the AI.</summary>
+	/// <summary>An inactive car prefab named name; player: driven by the player (IRDSPlayerControls, as GAME_CONTROLS sets), else by the AI.</summary>
 	public static GameObject build(string name, bool player)
 	{
 		GameObject root = new GameObject(name);
@@ -41,8 +42,7 @@ public static class CarPrefabs
 
 		if (player)
 		{
-			IRDSPlayerControls controls = root.AddComponent<IRDSPlayerControls>();
-			controls.controlType = IRDSPlayerControls.ControlType.Keyboard;
+			setControls(root.AddComponent<IRDSPlayerControls>());
 		}
 
 		root.AddComponent<IRDSDrivetrain>();
@@ -50,6 +50,64 @@ public static class CarPrefabs
 		root.AddComponent<IRDSCarVisuals>();
 		root.AddComponent<EVP.VehicleController>();
 		return root;
+	}
+
+	/// <summary>
+	/// The control type that GAME_CONTROLS names: Keyboard (when unset), Analogue, or a MobileType
+	/// name, which makes the car Mobile with one touch layout of that type.
+	/// </summary>
+	static void setControls(IRDSPlayerControls controls)
+	{
+		string set = Environment.GetEnvironmentVariable("GAME_CONTROLS");
+		IRDSPlayerControls.MobileType mobileType;
+		if (Enum.TryParse(set, out mobileType))
+		{
+			controls.controlType = IRDSPlayerControls.ControlType.Mobile;
+			controls.mobileControls.Add(mobileLayout(mobileType));
+		}
+		else
+		{
+			controls.controlType = string.IsNullOrEmpty(set) ? IRDSPlayerControls.ControlType.Keyboard : (IRDSPlayerControls.ControlType)Enum.Parse(typeof(IRDSPlayerControls.ControlType), set);
+			// The stand-in's axes rest at 0, as a gamepad's triggers do: each pedal reads 0 to 1.
+			controls.combinedAxisPedals = controls.controlType == IRDSPlayerControls.ControlType.Analogue;
+		}
+	}
+
+	/// <summary>
+	/// A touch layout on the 1024 x 768 screen: 50 x 50 px buttons with blank textures, placed by
+	/// screen fractions from the top left (README.md gives the screen point of each); the pedals,
+	/// gears and nitro on the right, the steering buttons or the touch wheel's sector (the lower
+	/// left quarter) on the left, and no steering control for the tilt.
+	/// </summary>
+	static IRDSPlayerControls.IRDSMobileControlers mobileLayout(IRDSPlayerControls.MobileType mobileType)
+	{
+		Texture2D blank = new Texture2D(50, 50);
+		IRDSPlayerControls.IRDSMobileControlers layout = new IRDSPlayerControls.IRDSMobileControlers
+		{
+			layoutName = mobileType.ToString(),
+			mobileType = mobileType,
+			accelIcon = blank, accelPos = new Vector2(0.875f, 0.875f),
+			brakeIcon = blank, brakePos = new Vector2(0.75f, 0.875f),
+			handBrakeIcon = blank, handBrakePos = new Vector2(0.625f, 0.875f),
+			nitroIcon = blank, nitroPos = new Vector2(0.875f, 0.75f),
+			clutchIcon = blank, clutchPos = new Vector2(0.75f, 0.75f),
+			shiftUpIcon = blank, shiftUpPos = new Vector2(0.875f, 0.625f),
+			shiftDwnIcon = blank, shiftDownPos = new Vector2(0.75f, 0.625f)
+		};
+		if (mobileType == IRDSPlayerControls.MobileType.ButtonsSteering)
+		{
+			layout.lbuttonSteering = blank;
+			layout.lbuttonSteeringPos = new Vector2(0.0625f, 0.875f);
+			layout.rbuttonSteering = blank;
+			layout.rbuttonSteeringPos = new Vector2(0.1875f, 0.875f);
+		}
+		else if (mobileType == IRDSPlayerControls.MobileType.TouchSteering)
+		{
+			layout.touchSteering = blank;
+			layout.touchSteeringSectorPos = new Vector2(0f, 0.5f);
+			layout.touchSteeringSectorSize = new Vector2(0.5f, 0.5f);
+		}
+		return layout;
 	}
 
 	static void addWheel(GameObject root, string position)

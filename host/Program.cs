@@ -55,9 +55,17 @@ public static class Program
 				break;
 			case "touch":
 				string[] touch = arg.Split(' ');
-				Input.addTouch(new Vector2(float.Parse(touch[0], CultureInfo.InvariantCulture), float.Parse(touch[1], CultureInfo.InvariantCulture)),
-					touch.Length > 2 ? (TouchPhase)Enum.Parse(typeof(TouchPhase), touch[2]) : TouchPhase.Began);
+				Vector2 at = new Vector2(float.Parse(touch[0], CultureInfo.InvariantCulture), float.Parse(touch[1], CultureInfo.InvariantCulture));
+				TouchPhase phase = touch.Length > 2 ? (TouchPhase)Enum.Parse(typeof(TouchPhase), touch[2]) : TouchPhase.Began;
+				// Stationary keeps a finger down there; Moved moves the nearest one there; Ended lifts it.
+				if (phase != TouchPhase.Stationary && phase != TouchPhase.Began) Input.holdTouch(at, false);
+				if (phase == TouchPhase.Stationary || phase == TouchPhase.Moved) Input.holdTouch(at, true);
+				else Input.addTouch(at, phase);
 				Engine.frame();
+				break;
+			case "tilt":
+				string[] tilt = arg.Split(' ');
+				Input.acceleration = new Vector3(float.Parse(tilt[0], CultureInfo.InvariantCulture), float.Parse(tilt[1], CultureInfo.InvariantCulture), 0f);
 				break;
 			case "click":
 				Button button = shown(arg).GetComponent<Button>();

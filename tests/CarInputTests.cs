@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -5,7 +6,7 @@ using Xunit;
 /// <summary>IRDSPlayerControls on a player's car as host/ builds it, held still in the air.</summary>
 public class CarInputTests : Game
 {
-	readonly GameObject car;
+	GameObject car;
 	IRDSPlayerControls controls { get { return car.GetComponent<IRDSPlayerControls>(); } }
 	IRDSCarControllInput input { get { return car.GetComponent<IRDSCarControllInput>(); } }
 
@@ -94,18 +95,14 @@ public class CarInputTests : Game
 	[Fact]
 	public void touchButtonsRampWhileTouchedAndZeroWhenLetGo()
 	{
-		controls.controlType = IRDSPlayerControls.ControlType.Mobile;
-		controls.mobileControls.Add(new IRDSPlayerControls.IRDSMobileControlers
-		{
-			mobileType = IRDSPlayerControls.MobileType.ButtonsSteering,
-			accelIcon = new Texture2D(50, 50), accelPos = new Vector2(0.5f, 0.5f),
-			lbuttonSteering = new Texture2D(50, 50), lbuttonSteeringPos = new Vector2(0.1f, 0.5f)
-		});
+		Environment.SetEnvironmentVariable("GAME_CONTROLS", "ButtonsSteering");
+		car = CarPrefabs.build("Car", true);
 		drive();
 		for (int i = 0; i < 12; i++)
 		{
-			Input.addTouch(new Vector2(530, 400), TouchPhase.Stationary);
-			Input.addTouch(new Vector2(120, 400), TouchPhase.Stationary);
+			// The accelerate and steer-left points that README.md gives.
+			Input.addTouch(new Vector2(921, 121), TouchPhase.Stationary);
+			Input.addTouch(new Vector2(89, 121), TouchPhase.Stationary);
 			Engine.frame();
 		}
 		Assert.Equal(0.24f, input.inputTorque, 3);
@@ -113,5 +110,26 @@ public class CarInputTests : Game
 		Engine.frame();
 		Assert.Equal(0f, input.inputTorque);
 		Assert.Equal(0f, input.inputSteer);
+	}
+
+	[Fact]
+	public void touchWheelSteersByTheDragFromWhereTheFingerCameDown()
+	{
+		Environment.SetEnvironmentVariable("GAME_CONTROLS", "TouchSteering");
+		car = CarPrefabs.build("Car", true);
+		drive();
+		Engine.frame();
+		Input.holdTouch(new Vector2(200, 200), true);
+		Engine.frame();
+		Input.holdTouch(new Vector2(200, 200), false);
+		Input.holdTouch(new Vector2(245, 200), true);
+		Engine.frames(40);
+		Assert.Equal(0.5f, input.inputSteer, 3);
+		Input.holdTouch(new Vector2(245, 200), false);
+		Engine.frame();
+		// Lifted, the wheel lets go of its anchor: a finger put down where the last one was steers nothing.
+		Input.holdTouch(new Vector2(245, 200), true);
+		Engine.frames(5);
+		Assert.Equal(0f, input.inputSteer, 3);
 	}
 }

@@ -18,6 +18,7 @@ public abstract class Game : IDisposable
 	{
 		Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
 		Environment.SetEnvironmentVariable("GAME_DEVICE_ID", null);
+		Environment.SetEnvironmentVariable("GAME_CONTROLS", null);
 		Engine.reset();
 		Scenes.register();
 	}

@@ -60,6 +60,7 @@ namespace UnityEngine
         static readonly HashSet<string> buttons = new HashSet<string>();
         static readonly HashSet<string> buttonsDown = new HashSet<string>();
         static readonly List<Touch> touches = new List<Touch>();
+        static readonly List<Vector2> fingers = new List<Vector2>();
 
         public static Vector3 acceleration;
         public static bool multiTouchEnabled;
@@ -69,8 +70,8 @@ namespace UnityEngine
         public static float GetAxis(string name) { float v; return axes.TryGetValue(name, out v) ? v : 0f; }
         public static bool GetButton(string name) { return buttons.Contains(name); }
         public static bool GetButtonDown(string name) { return buttonsDown.Contains(name); }
-        public static int touchCount { get { return touches.Count; } }
-        public static Touch GetTouch(int index) { return touches[index]; }
+        public static int touchCount { get { return touches.Count + fingers.Count; } }
+        public static Touch GetTouch(int index) { return index < touches.Count ? touches[index] : new Touch { position = fingers[index - touches.Count], phase = TouchPhase.Stationary }; }
 
         /// <summary>Host side: a key pressed in the next frame and let go after it.</summary>
         public static void pressKey(KeyCode key)
@@ -103,6 +104,20 @@ namespace UnityEngine
             touches.Add(new Touch { position = position, phase = phase });
         }
 
+        /// <summary>Host side: a finger kept down at position from the next frame on, or the held one nearest to position lifted.</summary>
+        public static void holdTouch(Vector2 position, bool hold)
+        {
+            if (hold)
+            {
+                fingers.Add(position);
+                return;
+            }
+            int nearest = -1;
+            for (int i = 0; i < fingers.Count; i++)
+                if (nearest < 0 || (fingers[i] - position).magnitude < (fingers[nearest] - position).magnitude) nearest = i;
+            if (nearest >= 0) fingers.RemoveAt(nearest);
+        }
+
         internal static void endFrame()
         {
             down.Clear();
@@ -118,6 +133,7 @@ namespace UnityEngine
             held.Clear();
             axes.Clear();
             buttons.Clear();
+            fingers.Clear();
             acceleration = Vector3.zero;
             multiTouchEnabled = false;
         }
