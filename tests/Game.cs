@@ -81,8 +81,7 @@ public abstract class Game : IDisposable
 
 	protected static bool shown(string path)
 	{
-		GameObject go = Engine.find(path);
-		return go != null && go.activeInHierarchy;
+		return Engine.find(path, true) != null;
 	}
 
 	protected static string text(string path) { return find(path).GetComponent<Text>().text; }
