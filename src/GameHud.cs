@@ -367,12 +367,13 @@ public class GameHud : CustomUnitySingleton<GameHud>
             laps.text = player.GetComponent<IRDSCarControllerAI>().GetLap().ToString() + "   " + statistics[dataManager.currentLevel].GetTotalLaps().ToString();
             if (player.GetComponent<IRDSCarControllerAI>().GetWrongWay() == true)
             {
-                // The timer is not reset after respawning, so the car respawns every frame until
-                // it stops going the wrong way.
+                // After a respawn the timer starts again, so a car still going the wrong way
+                // respawns every 3 seconds.
                 resetTimer += Time.deltaTime;
                 if (resetTimer > 3)
                 {
                     CarRespawn();
+                    resetTimer = 0;
                 }
                 wrongWay.SetActive(true);
             }

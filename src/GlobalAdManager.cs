@@ -139,13 +139,13 @@ public class GlobalAdManager : PersistentLocalSingleton<GlobalAdManager>
                 if (hasInterstitial() )
                 {
 
-                    Utils.setVisible(blackScreen, true);
-
                     GameObject adProviderObject = adProviderObjects[SwitchIndex];
                     // The provider is checked again because hasInterstitial can return true
-                    // through the cross-promotion flag alone.
+                    // through the cross-promotion flag alone, and the black screen goes up only
+                    // for an ad that is shown.
                     if (adProviderObject.GetComponent<AdProviderInterface>().hasInterstitial())
                     {
+                        Utils.setVisible(blackScreen, true);
                         PersistentLocalSingleton<AnalyticsManager>.Instance.SendEventHit("AdStarted_Interstitial", new Dictionary<string, object>
                     {
                         { "Placement", adPlacement },

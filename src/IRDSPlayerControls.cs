@@ -1250,10 +1250,8 @@ public class IRDSPlayerControls : MonoBehaviour
 
 		if (!overrideNitroInput)
 		{
-			// GetButtonDown is true only on the frame the button goes down, so in this path nitro
-			// is requested for a single frame per press. The keyboard and touch paths hold it
-			// while pressed.
-			if (Input.GetButtonDown(this.nitroButton))
+			// Nitro is held while the button is pressed, as in the keyboard and touch paths.
+			if (Input.GetButton(this.nitroButton))
 			{
 				carInputs.activateNitro = true;
 			}

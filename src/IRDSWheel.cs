@@ -706,7 +706,7 @@ public class IRDSWheel : MonoBehaviour
     public void SetRadius(float Value)
     {
         radius = Value;
-        if (Application.isPlaying)
+        if (Application.isPlaying && oldSuspension)
             wheelCollider.radius = radius;
     }
     /// <summary>
@@ -722,7 +722,7 @@ public class IRDSWheel : MonoBehaviour
     public void SetSuspensionTravel(float Value)
     {
         suspensionTravel = Value;
-        if (Application.isPlaying)
+        if (Application.isPlaying && oldSuspension)
             wheelCollider.suspensionDistance = suspensionTravel;
     }
     /// <summary>
@@ -1250,7 +1250,7 @@ public class IRDSWheel : MonoBehaviour
         {
             wheelCollider = gameObject.AddComponent<WheelCollider>();
         }
-        else if (wheelCollider != null)//Old compatibility disabler
+        else if (wheelCollider != null && !oldSuspension)//Old compatibility disabler
             Destroy(wheelCollider);
         // Runtime steering and camber overwrite maxSteeringAngle and CamberAngle, so the
         // configured values are kept in these copies.
@@ -2244,10 +2244,11 @@ public class IRDSWheel : MonoBehaviour
         }
         else
         {
-            // Mathf.Lerp clamps its fraction to 0..1. With 50 N slots and a load of 1275 N the
-            // fraction is (1275 - 1250) / 1300, about 0.019.
-            maxSlip = Mathf.Lerp(slipR[fi], slipR[fi + 1], (normalForce - fi * fullCompressionSpringForce / slipA.Length) / ((fi + 1) * fullCompressionSpringForce / slipA.Length));
-            maxAngle = Mathf.Lerp(slipA[fi], slipA[fi + 1], (normalForce - fi * fullCompressionSpringForce / slipA.Length) / ((fi + 1) * fullCompressionSpringForce / slipA.Length));
+            // Blends the entries built for the loads at either end of the slot. With 50 N slots
+            // and a load of 1275 N that is entries 24 (1250 N) and 25 (1300 N), at (1275 - 1250)
+            // / 50 = 0.5.
+            maxSlip = Mathf.Lerp(slipR[fi - 1], slipR[fi], (normalForce - fi * fullCompressionSpringForce / slipA.Length) / (fullCompressionSpringForce / slipA.Length));
+            maxAngle = Mathf.Lerp(slipA[fi - 1], slipA[fi], (normalForce - fi * fullCompressionSpringForce / slipA.Length) / (fullCompressionSpringForce / slipA.Length));
         }
         // These keep the unworn peak slips for this load. The wear code in FixedUpdate scales
         // maxSlip and maxAngle from them, so this has to run before that code each step.

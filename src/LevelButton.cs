@@ -76,12 +76,12 @@ public class LevelButton : MonoBehaviour
             if (localIndex > 0)
             {
                 // Offers an unlock only for the level right after the highest reached one, where
-                // the one before it is active and the one after it is not.
-                unlockButton.SetActive(PersistentLocalSingleton<GlobalAdManager>.Instance.hasVideo("rewardedVideo") && DataManager.Instance.isLevelActive(DataManager.Instance.currentPack, (localIndex - 1)) && !DataManager.Instance.isLevelActive(DataManager.Instance.currentPack, (localIndex + 1)));
+                // the one before it is active and this one is not.
+                unlockButton.SetActive(PersistentLocalSingleton<GlobalAdManager>.Instance.hasVideo("rewardedVideo") && DataManager.Instance.isLevelActive(DataManager.Instance.currentPack, (localIndex - 1)) && !DataManager.Instance.isLevelActive(DataManager.Instance.currentPack, localIndex));
             }
             else if (localIndex == 0 && DataManager.Instance.currentPack > 0)
             {
-                unlockButton.SetActive(PersistentLocalSingleton<GlobalAdManager>.Instance.hasVideo("rewardedVideo"));
+                unlockButton.SetActive(PersistentLocalSingleton<GlobalAdManager>.Instance.hasVideo("rewardedVideo") && !DataManager.Instance.isLevelActive(DataManager.Instance.currentPack, 0));
             }
         }
     }

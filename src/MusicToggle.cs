@@ -8,7 +8,8 @@ public class MusicToggle : MonoBehaviour
     void OnEnable()
     {
         // The toggle is set from the saved value before the listener is added, so this assignment
-        // does not call updateMusic.
+        // does not call updateMusic; the listener of an earlier enable is removed first.
+        musicToggle.onValueChanged.RemoveListener(updateMusic);
         musicToggle.isOn = CustomUnitySingletonPersistent<SoundManager>.Instance.musicEnabled;
         musicToggle.onValueChanged.AddListener(updateMusic);
     }

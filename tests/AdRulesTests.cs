@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>GlobalAdManager's interstitial counting and provider rotation.</summary>
+/// <summary>GlobalAdManager's interstitial counting and provider rotation, and its rewarded video.</summary>
 public class AdRulesTests : Game
 {
 	static int shownAds(string log) { return Regex.Matches(log, "Analytics AdStarted_Interstitial").Count; }
@@ -38,5 +38,26 @@ public class AdRulesTests : Game
 		Assert.Contains("AdEmpty_Interstitial: Placement=first", log);
 		Assert.Contains("AdStarted_Interstitial: Placement=second, AdProvider=AdProvider2", log);
 		Assert.Contains("AdEmpty_Interstitial: Placement=third", log);
+	}
+
+	[Fact]
+	public void aRewardedVideoRewardsOnlyItsOwnWatcher()
+	{
+		start();
+		int first = 0, second = 0;
+		GlobalAdManager.Instance.showVideoAds(() => first++, "rewardedVideo");
+		GlobalAdManager.Instance.showVideoAds(() => second++, "rewardedVideo");
+		Assert.Equal(new[] { 1, 1 }, new[] { first, second });
+	}
+
+	[Fact]
+	public void crossPromotionWithNoProviderAdLeavesTheGameUncovered()
+	{
+		start();
+		LocalDataManager.Instance.localData.enableCrosspromotionInterstitial = true;
+		find("GlobalAdManager/AdProvider1").GetComponent<AdNetworkProvider>().adsReady = false;
+		GlobalAdManager.Instance.showInterstitial("first");
+		Engine.frames(60);
+		Assert.False(shown("GlobalAdManager/BlackScreen"));
 	}
 }

@@ -61,6 +61,19 @@ public class CarInputTests : Game
 	}
 
 	[Fact]
+	public void analogueNitroStaysOnWhileItsButtonIsHeld()
+	{
+		controls.controlType = IRDSPlayerControls.ControlType.Analogue;
+		drive();
+		Input.holdButton("Nitro", true);
+		Engine.frames(3);
+		Assert.True(input.activateNitro);
+		Input.holdButton("Nitro", false);
+		Engine.frame();
+		Assert.False(input.activateNitro);
+	}
+
+	[Fact]
 	public void zeroRampTimesSurviveAFrameThatTakesNoTime()
 	{
 		controls.throttleTime = 0;

@@ -47,6 +47,33 @@ public class WheelTests : Game
 	}
 
 	[Fact]
+	public void oldSuspensionKeepsAWheelColliderTheWheelAlreadyCarries()
+	{
+		foreach (IRDSWheel w in wheels)
+		{
+			w.oldSuspension = true;
+			w.gameObject.AddComponent<WheelCollider>();
+		}
+		drive(0.44f);
+		Engine.frames(2);
+		Assert.NotNull(wheel.GetComponent<WheelCollider>());
+		Assert.Equal(0.5f, wheel.GetCompression(), 3);
+	}
+
+	[Fact]
+	public void radiusAndTravelSetAtRuntimeReachTheRaycastSuspension()
+	{
+		foreach (IRDSWheel w in wheels) w.oldSuspension = false;
+		drive(0.44f);
+		Engine.frames(2);
+		wheel.SetRadius(0.3f);
+		wheel.SetSuspensionTravel(0.4f);
+		Engine.frames(2);
+		// 1 - (0.44 - 0.3 radius) / 0.4 travel
+		Assert.Equal(0.65f, wheel.GetCompression(), 3);
+	}
+
+	[Fact]
 	public void raycastSpringCarriesTheLoadAndTheBumpStopPushesPastFullTravel()
 	{
 		foreach (IRDSWheel w in wheels)
