@@ -991,12 +991,12 @@ public class IRDSPlayerControls : MonoBehaviour
 				// steer time is used. Both grow with speed. With steerTime 1.2, veloSteerTime 0.1
 				// and 20 m/s, the rate is 1/(1.2 + 2) = 0.3125 per second, so a full sweep of one
 				// unit takes 3.2 s.
-				float num3 = this.Car.Steering > 0f ? 1 / (steerReleaseTime + (veloSteerReleaseTime * mag)) : 1 / (steerTime + (veloSteerTime * mag));
+				float steerRate = this.Car.Steering > 0f ? 1 / (steerReleaseTime + (veloSteerReleaseTime * mag)) : 1 / (steerTime + (veloSteerTime * mag));
 				// The rate is boosted in proportion to how far the wheel sits past the slip-angle
 				// target. With Steering 0.5, angleDif 0 and factor 4, the rate is multiplied by 1
 				// + 0.5*4 = 3.
-				if (this.Car.Steering > angleDif) { num3 *= 1 + (this.Car.Steering - angleDif) * steerCorrectionFactor; }
-				this.Car.Steering -= (num3 * Time.deltaTime);
+				if (this.Car.Steering > angleDif) { steerRate *= 1 + (this.Car.Steering - angleDif) * steerCorrectionFactor; }
+				this.Car.Steering -= (steerRate * Time.deltaTime);
 				// The step can overshoot the requested input, so the value is snapped back onto
 				// it. This keeps Steering from oscillating around the target.
 				if (horizontalInput > this.Car.Steering)
@@ -1008,9 +1008,9 @@ public class IRDSPlayerControls : MonoBehaviour
 			{
 				// This mirrors the leftward branch. The release time applies while the wheel is
 				// still left of centre and moving back toward it.
-				float num3 = this.Car.Steering < 0f ? 1 / (steerReleaseTime + (veloSteerReleaseTime * mag)) : 1 / (steerTime + (veloSteerTime * mag));
-				if (this.Car.Steering < angleDif) { num3 *= 1 + (angleDif - this.Car.Steering) * steerCorrectionFactor; }
-				this.Car.Steering += (num3 * Time.deltaTime);
+				float steerRate = this.Car.Steering < 0f ? 1 / (steerReleaseTime + (veloSteerReleaseTime * mag)) : 1 / (steerTime + (veloSteerTime * mag));
+				if (this.Car.Steering < angleDif) { steerRate *= 1 + (angleDif - this.Car.Steering) * steerCorrectionFactor; }
+				this.Car.Steering += (steerRate * Time.deltaTime);
 				if (horizontalInput < this.Car.Steering)
 				{
 					this.Car.Steering = horizontalInput;
@@ -1348,9 +1348,9 @@ public class IRDSPlayerControls : MonoBehaviour
 		{
 			// This is the same speed-dependent ramp as the analogue path. Keys only produce -1, 0
 			// or 1, so the smoothing happens entirely here.
-			float num3 = this.Car.Steering > 0f ? 1 / (steerReleaseTime + (veloSteerReleaseTime * mag)) : 1 / (steerTime + (veloSteerTime * mag));
-			if (this.Car.Steering > angleDif) { num3 *= 1 + (this.Car.Steering - angleDif) * steerCorrectionFactor; }
-			this.Car.Steering -= (num3 * Time.deltaTime);
+			float steerRate = this.Car.Steering > 0f ? 1 / (steerReleaseTime + (veloSteerReleaseTime * mag)) : 1 / (steerTime + (veloSteerTime * mag));
+			if (this.Car.Steering > angleDif) { steerRate *= 1 + (this.Car.Steering - angleDif) * steerCorrectionFactor; }
+			this.Car.Steering -= (steerRate * Time.deltaTime);
 			if (horizontalInput > this.Car.Steering)
 			{
 				this.Car.Steering = horizontalInput;
@@ -1358,9 +1358,9 @@ public class IRDSPlayerControls : MonoBehaviour
 		}
 		else if (horizontalInput > this.Car.Steering)
 		{
-			float num3 = this.Car.Steering < 0f ? 1 / (steerReleaseTime + (veloSteerReleaseTime * mag)) : 1 / (steerTime + (veloSteerTime * mag));
-			if (this.Car.Steering < angleDif) { num3 *= 1 + (angleDif - this.Car.Steering) * steerCorrectionFactor; }
-			this.Car.Steering += (num3 * Time.deltaTime);
+			float steerRate = this.Car.Steering < 0f ? 1 / (steerReleaseTime + (veloSteerReleaseTime * mag)) : 1 / (steerTime + (veloSteerTime * mag));
+			if (this.Car.Steering < angleDif) { steerRate *= 1 + (angleDif - this.Car.Steering) * steerCorrectionFactor; }
+			this.Car.Steering += (steerRate * Time.deltaTime);
 			if (horizontalInput < this.Car.Steering)
 			{
 				this.Car.Steering = horizontalInput;
@@ -1948,9 +1948,9 @@ public class IRDSPlayerControls : MonoBehaviour
 		{
 			// This is the same ramp as the keyboard path, driven by the touch or button value
 			// passed in.
-			float num3 = this.Car.Steering > 0f ? 1 / (steerReleaseTime + (veloSteerReleaseTime * mag)) : 1 / (steerTime + (veloSteerTime * mag));
-			if (this.Car.Steering > angleDif) { num3 *= 1 + (this.Car.Steering - angleDif) * steerCorrectionFactor; }
-			this.Car.Steering -= (num3 * Time.deltaTime);
+			float steerRate = this.Car.Steering > 0f ? 1 / (steerReleaseTime + (veloSteerReleaseTime * mag)) : 1 / (steerTime + (veloSteerTime * mag));
+			if (this.Car.Steering > angleDif) { steerRate *= 1 + (this.Car.Steering - angleDif) * steerCorrectionFactor; }
+			this.Car.Steering -= (steerRate * Time.deltaTime);
 			if (horizontalInput > this.Car.Steering)
 			{
 				this.Car.Steering = horizontalInput;
@@ -1958,9 +1958,9 @@ public class IRDSPlayerControls : MonoBehaviour
 		}
 		else if (horizontalInput > this.Car.Steering)
 		{
-			float num3 = this.Car.Steering < 0f ? 1 / (steerReleaseTime + (veloSteerReleaseTime * mag)) : 1 / (steerTime + (veloSteerTime * mag));
-			if (this.Car.Steering < angleDif) { num3 *= 1 + (angleDif - this.Car.Steering) * steerCorrectionFactor; }
-			this.Car.Steering += (num3 * Time.deltaTime);
+			float steerRate = this.Car.Steering < 0f ? 1 / (steerReleaseTime + (veloSteerReleaseTime * mag)) : 1 / (steerTime + (veloSteerTime * mag));
+			if (this.Car.Steering < angleDif) { steerRate *= 1 + (angleDif - this.Car.Steering) * steerCorrectionFactor; }
+			this.Car.Steering += (steerRate * Time.deltaTime);
 			if (horizontalInput < this.Car.Steering)
 			{
 				this.Car.Steering = horizontalInput;

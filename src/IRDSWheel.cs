@@ -1463,32 +1463,31 @@ public class IRDSWheel : MonoBehaviour
     /// <summary>
     /// Calculates the lateral/longitudinal force of this wheel when its on the ground and adjusts the wheel steering, camber and spin
     /// </summary>
-    Vector3 RoadForce(Vector3 pos1, float radius)
+    Vector3 RoadForce(Vector3 pos, float radius)
     {
-        wheelVelo = body.GetPointVelocity(pos1);
+        wheelVelo = body.GetPointVelocity(pos);
         float wheelSpeedMPS = wheelVelo.magnitude;
 
         float friction;
-        float inertia2 = inertia + drivetrainInertia;
+        float totalInertia = inertia + drivetrainInertia;
 
         friction = frictionTorque;
         if(rollingFriction != 0)
             friction = Mathf.Lerp(frictionTorque, rollingFriction * normalForce, carVar.GetCarSpeed() / 15f);
-        float brakeFrictionTorque2 = brakeFrictionTorque;
-        float brakeFrictionTorque2Hand = handbrakeFrictionTorque;
+        float brakeTorque = brakeFrictionTorque;
+        float handbrakeTorque = handbrakeFrictionTorque;
         // Brake torques are doubled at or below 3 m/s.
         if (wheelSpeedMPS <= 3)
         {
-            brakeFrictionTorque2 *= 2;
-            brakeFrictionTorque2Hand *= 2;
+            brakeTorque *= 2;
+            handbrakeTorque *= 2;
         }
 
-        float scalar1 = brakeFrictionTorque2 * brake + brakeFrictionTorque2Hand * handbrake + friction;
+        float totalFrictionTorque = brakeTorque * brake + handbrakeTorque * handbrake + friction;
 
-        float scalar2 = scalar1 * Time.deltaTime;
         // Spin lost this step to brakes and friction. With full brake 4000, friction 10, a 0.02 s
         // step and inertia 2.2, that is 4010 * 0.02 / 2.2, about 36.5 per step.
-        float decreaseAmount = scalar2 / inertia2;
+        float decreaseAmount = totalFrictionTorque * Time.deltaTime / totalInertia;
 
         if (isLeft)
         {
@@ -1604,7 +1603,7 @@ public class IRDSWheel : MonoBehaviour
         // While ABS is triggered, the tyre force does not change wheel spin.
         if (!carVar.absTriggered)
         {
-            angularVelocity += -roadforce / inertia2;
+            angularVelocity += -roadforce / totalInertia;
         }
 
         // Brake and friction loss is applied once per step: here, or earlier when the wheel was
@@ -1651,12 +1650,11 @@ public class IRDSWheel : MonoBehaviour
             p = Physics.Raycast(position + up * radius, -up, out hit1, suspensionTravel + tempRadius + radius, layers);
             if (!p)
             {
-                p = false;
                 float mf = suspensionTravel + radius;
                 // Fallback cast from the hub with the default layer mask. It skips triggers and
                 // keeps the closest hit whatever order the results come in.
-                RaycastHit[] irdsh = Physics.RaycastAll(position, -up, suspensionTravel + radius);
-                foreach (RaycastHit h in irdsh)
+                RaycastHit[] hits = Physics.RaycastAll(position, -up, suspensionTravel + radius);
+                foreach (RaycastHit h in hits)
                 {
                     if (!h.collider.isTrigger && h.distance <= mf)
                     {
@@ -1863,10 +1861,9 @@ public class IRDSWheel : MonoBehaviour
             roadForce = Vector3.zero;
 
             // Airborne spin-down uses the brake torques without the low-speed doubling.
-            float inertia2 = inertia + drivetrainInertia;
-            float friction3 = brakeFrictionTorque * brake + handbrakeFrictionTorque * handbrake + frictionTorque;
-            float scalar3 = friction3 * Time.deltaTime;
-            float decreaseAmount = scalar3 / inertia2;
+            float totalInertia = inertia + drivetrainInertia;
+            float totalFrictionTorque = brakeFrictionTorque * brake + handbrakeFrictionTorque * handbrake + frictionTorque;
+            float decreaseAmount = totalFrictionTorque * Time.deltaTime / totalInertia;
             if (Mathf.Abs(angularVelocity) > decreaseAmount)
             {
                 angularVelocity -= decreaseAmount * Mathf.Sign(angularVelocity);
@@ -2171,12 +2168,11 @@ public class IRDSWheel : MonoBehaviour
     /// <summary>
     /// Calculates the slip ratios at which the tyre experiences its peak longitudinal and peak latitudinal tyre force.
     /// </summary>
-    Vector2 CalcMaxLongitudinalLateralSlips(float Fn1)
+    Vector2 CalcMaxLongitudinalLateralSlips(float Fn)
     {
         // Steps the slip by 0.001 until the force stops rising and returns the last rising value.
         // x is the peak lateral slip angle in radians and y the peak longitudinal slip ratio;
         // CalcLongitudinalForce turns the ratio into percent.
-        float Fn = Fn1;
         float peakForce = 0;
         Vector2 lat_long_SlipAngle = Vector2.zero;
         float s_ratio = 0.001f;
