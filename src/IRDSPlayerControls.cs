@@ -947,7 +947,7 @@ public class IRDSPlayerControls : MonoBehaviour
 			this.Car.Brake = 0.0f;
 			this.Car.Throttle = 0.0f;
 			this.Car.ThrottleInput = 0.0f;
-			this.Car.ThrottleInput1 = 0.0f;
+			this.Car.BrakeInput = 0.0f;
 			this.Car.Steering = 0.0f;
 		}
 	}
@@ -1053,7 +1053,7 @@ public class IRDSPlayerControls : MonoBehaviour
 
 			if (!overrideBrakeAxis)
 			{
-				this.Car.ThrottleInput1 = Mathf.Clamp(Input.GetAxis(this.brakeAxis), 0, 1);
+				this.Car.BrakeInput = Mathf.Clamp(Input.GetAxis(this.brakeAxis), 0, 1);
 			}
 		}
 		else
@@ -1067,7 +1067,7 @@ public class IRDSPlayerControls : MonoBehaviour
 
 			if (!overrideBrakeAxis)
 			{
-				this.Car.ThrottleInput1 = Mathf.Clamp((Input.GetAxis(this.brakeAxis) + 1) / 2, -1, 1);
+				this.Car.BrakeInput = Mathf.Clamp((Input.GetAxis(this.brakeAxis) + 1) / 2, -1, 1);
 			}
 		}
 
@@ -1152,13 +1152,13 @@ public class IRDSPlayerControls : MonoBehaviour
 			{
 				// Without raw filtering, the brake axis is used directly with no ramp, unlike the
 				// throttle.
-				brakeAxisInput = this.Car.ThrottleInput1;
+				brakeAxisInput = this.Car.BrakeInput;
 			}
 			else
 			{
 				brakeRawInput.LowPassFilterFactor = brakeRawInput.updateInterval / brakeRawInput.LowPassKernelWidthInSeconds;
 
-				float input = LowPassFilterAccelerometer(this.Car.ThrottleInput1, ref this.brakeRawInput.lowPassValue, this.brakeRawInput.LowPassFilterFactor);
+				float input = LowPassFilterAccelerometer(this.Car.BrakeInput, ref this.brakeRawInput.lowPassValue, this.brakeRawInput.LowPassFilterFactor);
 				if (input > brakeRawInput.deadZone || input < -brakeRawInput.deadZone)
 				{
 					input = Mathf.Sign(input) * (Mathf.Abs(input) - brakeRawInput.deadZone) / (1.0f - brakeRawInput.deadZone);
@@ -2043,8 +2043,6 @@ public class IRDSPlayerControls : MonoBehaviour
 
 		private float throttleInput;
 		
-		private float throttleInput1;
-
 		private float brakeInput;
 
 		private float steering;
@@ -2088,18 +2086,6 @@ public class IRDSPlayerControls : MonoBehaviour
 			set
 			{
 				this.throttleInput = value;
-			}
-		}
-
-		public float ThrottleInput1
-		{
-			get
-			{
-				return this.throttleInput1;
-			}
-			set
-			{
-				this.throttleInput1 = value;
 			}
 		}
 
