@@ -365,7 +365,7 @@ public class GameHud : CustomUnitySingleton<GameHud>
             // shown units.
             speed.text = (player.GetComponent<IRDSCarControllerAI>().GetCarSpeed() * speedQ).ToString("0");
             laps.text = player.GetComponent<IRDSCarControllerAI>().GetLap().ToString() + "   " + statistics[dataManager.currentLevel].GetTotalLaps().ToString();
-            if (player.GetComponent<IRDSCarControllerAI>().GetWrongWay() == true)
+            if (player.GetComponent<IRDSCarControllerAI>().GetWrongWay())
             {
                 // After a respawn the timer starts again, so a car still going the wrong way
                 // respawns every 3 seconds.

@@ -954,7 +954,7 @@ public class IRDSWheel : MonoBehaviour
     public bool GetOnGround()
     {
         // Zero compression counts as off the ground, including a wheel touching at full extension.
-        return compression == 0 ? false : true;
+        return compression != 0;
     }
 
 

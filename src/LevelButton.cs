@@ -64,7 +64,7 @@ public class LevelButton : MonoBehaviour
         // The first starsNumber toggles are switched on; e.g. 2 lights the first two stars.
         for (int i = 0; i < stars.elementsList.Count; i++)
         {
-            stars.elementsList[i].GetComponent<CustomToggleElements>().value = (i < starsNumber) ? true : false;
+            stars.elementsList[i].GetComponent<CustomToggleElements>().value = i < starsNumber;
         }
     }
     void Update()

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Random = UnityEngine.Random;
 using System;
-using System.Linq.Expressions;
 
 public class RandomTexture : MonoBehaviour
 {
@@ -35,7 +34,7 @@ public class RandomTexture : MonoBehaviour
     }
 
     [ContextMenu("Sort Textures")]
-    public void SortTextures1()
+    public void SortTextures()
     {
         Array.Sort(materials, (x,y)=> String.Compare(x.name,y.name,StringComparison.CurrentCulture));
     }

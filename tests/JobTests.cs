@@ -259,7 +259,7 @@ public class JobTests : Game
 		Material body = find("GarageWorld/Cars/Car0/Body").GetComponent<Renderer>().sharedMaterial;
 		Assert.Contains(body, paint.materials);
 		Assert.Same(body, find("GarageWorld/Cars/Car0/Doors").GetComponent<Renderer>().sharedMaterial);
-		paint.SortTextures1();
+		paint.SortTextures();
 		Assert.Equal(new[] { "Blue", "Green", "Red" }, paint.materials.Select(m => m.name));
 	}
 
