@@ -91,7 +91,7 @@ public class BaseDataManager : CustomUnitySingletonPersistent<BaseDataManager>
         // stored profile.
         if (!persistentObject.analyticsUserType) {
             persistentObject.analyticsUserType = true;
-            PersistentLocalSingleton<AnalyticsManager>.Instance.SendEventHit("Spender", new Dictionary<string, object> { { "Spender", 1} });
+            AnalyticsManager.Instance.SendEventHit("Spender", new Dictionary<string, object> { { "Spender", 1} });
         }
     }
 }

@@ -14,7 +14,7 @@ public class DataManager : BaseDataManager
 	public bool defaultPanel = true;
 
 	public new static DataManager Instance {
-		get { return (DataManager)CustomUnitySingletonPersistent<BaseDataManager>.Instance; }
+		get { return (DataManager)BaseDataManager.Instance; }
 	}
 
 	public new PersistentObjectData persistentObject {

@@ -188,7 +188,7 @@ public class GameHud : CustomUnitySingleton<GameHud>
         blackScreen.SetActive(true);
         currentState = GameHud.ParkingState.End;
         hudPanel.SetActive(false);
-        PersistentLocalSingleton<AnalyticsManager>.Instance.levelEvent("LevelAbandon", -1);
+        AnalyticsManager.Instance.levelEvent("LevelAbandon", -1);
         UserInterface.Instance.setNewBasePanel(null, () =>
         {
             GlobalAdManager.Instance.showInterstitial("loose");
@@ -215,7 +215,7 @@ public class GameHud : CustomUnitySingleton<GameHud>
         dataManager.levelComplete(finalStars);
         try
         {
-            PersistentLocalSingleton<AnalyticsManager>.Instance.levelEvent("LevelWin", finalStars);
+            AnalyticsManager.Instance.levelEvent("LevelWin", finalStars);
         }
         catch (Exception err)
         {
@@ -257,7 +257,7 @@ public class GameHud : CustomUnitySingleton<GameHud>
                 // Only after the rewarded video completes is the level saved with the current
                 // stars and advanced to the next.
                 dataManager.levelComplete(finalStars);
-                PersistentLocalSingleton<AnalyticsManager>.Instance.levelEvent("LevelContinueFromLose", finalStars);
+                AnalyticsManager.Instance.levelEvent("LevelContinueFromLose", finalStars);
                 UserInterface.Instance.changeScreen(ScreenName.Game, null, () =>
                 {
                     // Cars from the finished race are destroyed before the next level starts, so

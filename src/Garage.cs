@@ -103,7 +103,7 @@ public class Garage : CustomUnitySingleton<Garage>
         {
             // The Chartboost manager gets the back press first; the garage acts only when it does
             // not handle it.
-            if (PersistentLocalSingleton<ChartboostCustomManager>.hasInstance && PersistentLocalSingleton<ChartboostCustomManager>.Instance.onBackPressed()) { }
+            if (ChartboostCustomManager.hasInstance && ChartboostCustomManager.Instance.onBackPressed()) { }
             else
             {
                 // Back closes a stacked panel if any, otherwise leaves for the title screen.
@@ -199,7 +199,7 @@ public class Garage : CustomUnitySingleton<Garage>
         {
             DataManager.Instance.persistentObject.diamonds -= upgradeCarPrices[carIndex, (currentUpgrade - 1)];
             DataManager.Instance.upgradeCar(carIndex, currentUpgrade);
-            PersistentLocalSingleton<AnalyticsManager>.Instance.SendEventHit("BuyUpgrade", new Dictionary<string, object> { { "Index", "_" + carIndex }, { "Value", upgradeCarPrices[carIndex, (currentUpgrade-1)] } });
+            AnalyticsManager.Instance.SendEventHit("BuyUpgrade", new Dictionary<string, object> { { "Index", "_" + carIndex }, { "Value", upgradeCarPrices[carIndex, (currentUpgrade-1)] } });
             sUpdate();
         }
         else
@@ -331,7 +331,7 @@ public class Garage : CustomUnitySingleton<Garage>
         {
             DataManager.Instance.persistentObject.diamonds -= carPrice[carIndex];
             DataManager.Instance.buyNewCar(carIndex);
-            PersistentLocalSingleton<AnalyticsManager>.Instance.SendEventHit("BuyNewCar", new Dictionary<string, object> { { "Index", "_" + carIndex }, { "Value", carPrice[carIndex] } });
+            AnalyticsManager.Instance.SendEventHit("BuyNewCar", new Dictionary<string, object> { { "Index", "_" + carIndex }, { "Value", carPrice[carIndex] } });
             mUpdate();
             sUpdate();
         }

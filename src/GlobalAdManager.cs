@@ -24,7 +24,7 @@ public class GlobalAdManager : PersistentLocalSingleton<GlobalAdManager>
         print ("Custom Show Instartitial");
         // Index 0 counts continues and index 1 counts restarts; each limit is how many calls it
         // takes before an interstitial shows.
-        adIndexMax = new int[] { CustomUnitySingletonPersistent<LocalDataManager>.Instance.localData.showInterstitialAfterContinue, CustomUnitySingletonPersistent<LocalDataManager>.Instance.localData.showInterstitialAfterRestart };
+        adIndexMax = new int[] { LocalDataManager.Instance.localData.showInterstitialAfterContinue, LocalDataManager.Instance.localData.showInterstitialAfterRestart };
         adIndexNumber = new int[adIndexMax.Length];
         Array.Clear(adIndexNumber, 0, adIndexNumber.Length);
     }
@@ -57,7 +57,7 @@ public class GlobalAdManager : PersistentLocalSingleton<GlobalAdManager>
                 {
                     if (adProviderObject.GetComponent<AdProviderInterface>().hasBanner())
                     {
-                        PersistentLocalSingleton<AnalyticsManager>.Instance.SendEventHit("AdStarted_Banner", new Dictionary<string, object>
+                        AnalyticsManager.Instance.SendEventHit("AdStarted_Banner", new Dictionary<string, object>
                     {
                         { "Placement", adPlacement },
                         { "Alignment", bannerAlignment },
@@ -67,7 +67,7 @@ public class GlobalAdManager : PersistentLocalSingleton<GlobalAdManager>
                         var providerObject = adProviderObject;
                         adProviderObject.GetComponent<AdProviderInterface>().showBanner(bannerAlignment, delegate ()
                         {
-                            PersistentLocalSingleton<AnalyticsManager>.Instance.SendEventHit("AdClick_Banner", new Dictionary<string, object>
+                            AnalyticsManager.Instance.SendEventHit("AdClick_Banner", new Dictionary<string, object>
                         {
                             { "Placement", adPlacement },
                             { "Alignment", bannerAlignment },
@@ -84,7 +84,7 @@ public class GlobalAdManager : PersistentLocalSingleton<GlobalAdManager>
             }
             else
             {
-                PersistentLocalSingleton<AnalyticsManager>.Instance.SendEventHit("AdEmpty_Banner", new Dictionary<string, object>
+                AnalyticsManager.Instance.SendEventHit("AdEmpty_Banner", new Dictionary<string, object>
             {
                 { "Placement", adPlacement },
                 { "Alignment", bannerAlignment }
@@ -108,7 +108,7 @@ public class GlobalAdManager : PersistentLocalSingleton<GlobalAdManager>
     public bool hasInterstitial()
     {
         // With cross-promotion enabled this returns true without asking any provider.
-        if (CustomUnitySingletonPersistent<LocalDataManager>.Instance.localData.enableCrosspromotionInterstitial)
+        if (LocalDataManager.Instance.localData.enableCrosspromotionInterstitial)
         {
             return true;
         }
@@ -134,7 +134,7 @@ public class GlobalAdManager : PersistentLocalSingleton<GlobalAdManager>
             
             // onFinished runs only from the provider's close callback; it is not called when ads
             // are off or no ad is shown.
-            if (CustomUnitySingletonPersistent<BaseDataManager>.Instance.persistentObject.isShowingAds)
+            if (BaseDataManager.Instance.persistentObject.isShowingAds)
             {
                 if (hasInterstitial() )
                 {
@@ -146,7 +146,7 @@ public class GlobalAdManager : PersistentLocalSingleton<GlobalAdManager>
                     if (adProviderObject.GetComponent<AdProviderInterface>().hasInterstitial())
                     {
                         Utils.setVisible(blackScreen, true);
-                        PersistentLocalSingleton<AnalyticsManager>.Instance.SendEventHit("AdStarted_Interstitial", new Dictionary<string, object>
+                        AnalyticsManager.Instance.SendEventHit("AdStarted_Interstitial", new Dictionary<string, object>
                     {
                         { "Placement", adPlacement },
                         { "AdProvider", adProviderObject.GetComponent<AdProviderInterface>().ToString() }
@@ -155,7 +155,7 @@ public class GlobalAdManager : PersistentLocalSingleton<GlobalAdManager>
                         // The first delegate runs on a click and the second when the ad finishes.
                         adProviderObject.GetComponent<AdProviderInterface>().showInterstitial(delegate ()
                             {
-                                PersistentLocalSingleton<AnalyticsManager>.Instance.SendEventHit("AdClick_Interstitial", new Dictionary<string, object>
+                                AnalyticsManager.Instance.SendEventHit("AdClick_Interstitial", new Dictionary<string, object>
                             {
                                 { "Placement", adPlacement },
                                 { "AdProvider", providerObject.GetComponent<AdProviderInterface>().ToString() }
@@ -171,7 +171,7 @@ public class GlobalAdManager : PersistentLocalSingleton<GlobalAdManager>
 
                                 // The black screen stays up until 0.8 s after the ad closes and
                                 // onFinished has run.
-                                CustomUnitySingletonPersistent<UnScaledTime>.Instance.setDelay(0.8f, () =>
+                                UnScaledTime.Instance.setDelay(0.8f, () =>
                                 {
                                     
                                     blackScreen.SetActive(false);
@@ -183,7 +183,7 @@ public class GlobalAdManager : PersistentLocalSingleton<GlobalAdManager>
                 }
                 else
                 {
-                    PersistentLocalSingleton<AnalyticsManager>.Instance.SendEventHit("AdEmpty_Interstitial", new Dictionary<string, object>
+                    AnalyticsManager.Instance.SendEventHit("AdEmpty_Interstitial", new Dictionary<string, object>
                 {
                     { "Placement", adPlacement }
                 });
@@ -203,7 +203,7 @@ public class GlobalAdManager : PersistentLocalSingleton<GlobalAdManager>
     /// </summary>
     public void showInterstitial(int index, string adPlacement, Action onFinished = null)
     {
-        if (CustomUnitySingletonPersistent<BaseDataManager>.Instance.persistentObject.isShowingAds)
+        if (BaseDataManager.Instance.persistentObject.isShowingAds)
         {
             print("Show Ads Index: " + adIndexNumber[index] +"/"+adIndexMax[index]);
             adIndexNumber[index]++;

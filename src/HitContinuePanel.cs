@@ -8,13 +8,13 @@ public class HitContinuePanel : MonoBehaviour {
 
 	void OnEnable () {
 		// failReasonIndex must be 0 to 3 to pick a title.
-		titleLabel.text = titleStrings[CustomUnitySingleton<GameHud>.Instance.failReasonIndex];
+		titleLabel.text = titleStrings[GameHud.Instance.failReasonIndex];
 	}
 
 	void Update () {
 		// The button is set only when video availability changes, not every frame.
-		if (adsButton.activeSelf != PersistentLocalSingleton<GlobalAdManager>.Instance.hasVideo("rewardedVideo")) {
-			adsButton.SetActive(PersistentLocalSingleton<GlobalAdManager>.Instance.hasVideo("rewardedVideo"));
+		if (adsButton.activeSelf != GlobalAdManager.Instance.hasVideo("rewardedVideo")) {
+			adsButton.SetActive(GlobalAdManager.Instance.hasVideo("rewardedVideo"));
 		}
 	}
 }

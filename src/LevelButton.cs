@@ -71,17 +71,17 @@ public class LevelButton : MonoBehaviour
     {
         // The unlock button changes only while a rewarded video is loaded, so it keeps its last
         // state otherwise.
-        if (PersistentLocalSingleton<GlobalAdManager>.Instance.hasVideo("rewardedVideo"))
+        if (GlobalAdManager.Instance.hasVideo("rewardedVideo"))
         {
             if (localIndex > 0)
             {
                 // Offers an unlock only for the level right after the highest reached one, where
                 // the one before it is active and this one is not.
-                unlockButton.SetActive(PersistentLocalSingleton<GlobalAdManager>.Instance.hasVideo("rewardedVideo") && DataManager.Instance.isLevelActive(DataManager.Instance.currentPack, (localIndex - 1)) && !DataManager.Instance.isLevelActive(DataManager.Instance.currentPack, localIndex));
+                unlockButton.SetActive(GlobalAdManager.Instance.hasVideo("rewardedVideo") && DataManager.Instance.isLevelActive(DataManager.Instance.currentPack, (localIndex - 1)) && !DataManager.Instance.isLevelActive(DataManager.Instance.currentPack, localIndex));
             }
             else if (localIndex == 0 && DataManager.Instance.currentPack > 0)
             {
-                unlockButton.SetActive(PersistentLocalSingleton<GlobalAdManager>.Instance.hasVideo("rewardedVideo") && !DataManager.Instance.isLevelActive(DataManager.Instance.currentPack, 0));
+                unlockButton.SetActive(GlobalAdManager.Instance.hasVideo("rewardedVideo") && !DataManager.Instance.isLevelActive(DataManager.Instance.currentPack, 0));
             }
         }
     }

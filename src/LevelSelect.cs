@@ -33,9 +33,9 @@ public class LevelSelect : MonoBehaviour
         {
             // The ad manager gets the back press first. The menu goes back only when no ad manager
             // exists or it does not handle the press.
-            if (!PersistentLocalSingleton<ChartboostCustomManager>.hasInstance || !PersistentLocalSingleton<ChartboostCustomManager>.Instance.onBackPressed())
+            if (!ChartboostCustomManager.hasInstance || !ChartboostCustomManager.Instance.onBackPressed())
             {
-                CustomUnitySingleton<UserInterface>.Instance.backToPanel(null);
+                UserInterface.Instance.backToPanel(null);
             }
         }
     }
@@ -48,7 +48,7 @@ public class LevelSelect : MonoBehaviour
 
         // Buttons are filled only once local data is loaded, because their unlocked state and
         // stars come from it.
-        CustomUnitySingletonPersistent<LocalDataManager>.Instance.getLocalData(() =>
+        LocalDataManager.Instance.getLocalData(() =>
         {
             for (int i = 0; i < packsTable.elementsList.Count; i++)
             {
@@ -89,18 +89,18 @@ public class LevelSelect : MonoBehaviour
         if (DataManager.Instance.isLevelActive(currentPack, index))
         {
             DataManager.Instance.currentLevel = index;
-            CustomUnitySingleton<UserInterface>.Instance.changeScreen(ScreenName.Garage);
+            UserInterface.Instance.changeScreen(ScreenName.Garage);
         }
         else
         {
             // A locked level offers a video only when a rewarded video is ready and the button is
             // showing its unlock control.
-            if (PersistentLocalSingleton<GlobalAdManager>.Instance.hasVideo("rewardedVideo") && levelsTable.elementsList[index].GetComponent<LevelButton>().unlockButton.activeSelf)
+            if (GlobalAdManager.Instance.hasVideo("rewardedVideo") && levelsTable.elementsList[index].GetComponent<LevelButton>().unlockButton.activeSelf)
             {
                 // The menu returns to the pack list before the video starts.
                 backToPanels();
 
-                PersistentLocalSingleton<GlobalAdManager>.Instance.showVideoAds(() =>
+                GlobalAdManager.Instance.showVideoAds(() =>
                 {
                     DataManager.Instance.unlockLevel(currentPack, index);
                     levelsTable.elementsList[index].GetComponent<LevelButton>().updateButton(index, DataManager.Instance.isLevelActive(currentPack, index), DataManager.Instance.persistentObject.starsLevels[DataManager.Instance.getLevelNormal(index)]);
@@ -113,7 +113,7 @@ public class LevelSelect : MonoBehaviour
     {
         get
         {
-            return CustomUnitySingleton<IRDSLevelLoadVariables>.Instance;
+            return IRDSLevelLoadVariables.Instance;
         }
     }
 

@@ -10,12 +10,12 @@ public class MusicToggle : MonoBehaviour
         // The toggle is set from the saved value before the listener is added, so this assignment
         // does not call updateMusic; the listener of an earlier enable is removed first.
         musicToggle.onValueChanged.RemoveListener(updateMusic);
-        musicToggle.isOn = CustomUnitySingletonPersistent<SoundManager>.Instance.musicEnabled;
+        musicToggle.isOn = SoundManager.Instance.musicEnabled;
         musicToggle.onValueChanged.AddListener(updateMusic);
     }
 
     public void updateMusic(bool newValue)
     {
-        CustomUnitySingletonPersistent<SoundManager>.Instance.musicEnabled = musicToggle.isOn;
+        SoundManager.Instance.musicEnabled = musicToggle.isOn;
     }
 }

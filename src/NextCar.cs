@@ -58,6 +58,6 @@ public class NextCar : MonoBehaviour {
 
     public void clickStart()
     {
-        CustomUnitySingletonPersistent<TransitionManager>.Instance.navigateToScene("MafiaCity");
+        TransitionManager.Instance.navigateToScene("MafiaCity");
     }
 }

@@ -10,7 +10,7 @@ public class Preloader1 : MonoBehaviour
         Utils.playTween(logo, false, null, (a) =>
         {
             Debug.Log("aaaaaaaaaa");
-            CustomUnitySingletonPersistent<TransitionManager>.Instance.navigateToScene("GameScene");
+            TransitionManager.Instance.navigateToScene("GameScene");
         });
     }
 }

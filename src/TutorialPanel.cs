@@ -10,9 +10,9 @@ public class TutorialPanel : MonoBehaviour
     {
         // The three listed cobrands hide the first more-games link and show the alternate one.
         // Every other cobrand hides the alternate and leaves the first as set in the scene.
-        if (CustomUnitySingletonPersistent<WebManager>.Instance.cobrand == WebManager.Cobrands.fog ||
-            CustomUnitySingletonPersistent<WebManager>.Instance.cobrand == WebManager.Cobrands.myPlayYard || 
-            CustomUnitySingletonPersistent<WebManager>.Instance.cobrand == WebManager.Cobrands.y8)
+        if (WebManager.Instance.cobrand == WebManager.Cobrands.fog ||
+            WebManager.Instance.cobrand == WebManager.Cobrands.myPlayYard || 
+            WebManager.Instance.cobrand == WebManager.Cobrands.y8)
         {
             moreGamesObject.SetActive(false);
             // moreGamesObject2 is optional, so it is null-checked and moreGamesObject is not.
