@@ -10,7 +10,7 @@ public class GlobalAdManager : PersistentLocalSingleton<GlobalAdManager>
 {
     private const bool CROSSPROMOTION = true;
     public const string VIDEO_ZONE_ID = "video";
-    public const string REAWRD_ZONE_ID = "rewardedVideo";
+    public const string REWARD_ZONE_ID = "rewardedVideo";
     
     public GameObject blackScreen;
 
@@ -236,7 +236,7 @@ public class GlobalAdManager : PersistentLocalSingleton<GlobalAdManager>
         {
             return HeyzapHandler.Instance.IsInterstitialAvailable();
         }
-        else if (adPlacement == REAWRD_ZONE_ID)
+        else if (adPlacement == REWARD_ZONE_ID)
         {
             return HeyzapHandler.Instance.IsRewardedVideoAvailable();
         }
@@ -249,7 +249,7 @@ public class GlobalAdManager : PersistentLocalSingleton<GlobalAdManager>
         if (hasVideo(adPlacement))
         {
 
-            if (adPlacement == REAWRD_ZONE_ID)
+            if (adPlacement == REWARD_ZONE_ID)
             {
                 // The handler removes itself, so a later video does not run this reward again.
                 Action<String> handler = null;

@@ -185,7 +185,7 @@ public class IRDSWheel : MonoBehaviour
     /// Fx longitudinal/braking force
     /// </summary>
     public float Fx = 0f;
-    public RaycastHit hit1;
+    public RaycastHit rayHit;
     /// <summary>
     /// Enable to use the new suspension that allows for real-looking suspension movement when overtraveling, used for more off-road conditions
     /// </summary>
@@ -505,7 +505,7 @@ public class IRDSWheel : MonoBehaviour
     /// Get the actual ray hit of this wheel
     /// </summary>
     public RaycastHit GetRayHit(){
-        return hit1;
+        return rayHit;
     }
 
     /// <summary>
@@ -1647,7 +1647,7 @@ public class IRDSWheel : MonoBehaviour
         {
             // The ray starts one radius above the hub, so ground already inside the tyre is still
             // found. Only this ray uses layers.
-            p = Physics.Raycast(position + up * radius, -up, out hit1, suspensionTravel + tempRadius + radius, layers);
+            p = Physics.Raycast(position + up * radius, -up, out rayHit, suspensionTravel + tempRadius + radius, layers);
             if (!p)
             {
                 float mf = suspensionTravel + radius;
@@ -1658,7 +1658,7 @@ public class IRDSWheel : MonoBehaviour
                 {
                     if (!h.collider.isTrigger && h.distance <= mf)
                     {
-                        hit1 = h;
+                        rayHit = h;
                         p = true;
                         mf = h.distance;
                     }
@@ -1703,9 +1703,9 @@ public class IRDSWheel : MonoBehaviour
             if (!oldSuspension)
             {
                 //Compression of suspension
-                UpdatePhysicsMaterialFactors(hit1);
-                lowestHit = hit1.point;
-                groundNormal = hit1.normal;
+                UpdatePhysicsMaterialFactors(rayHit);
+                lowestHit = rayHit.point;
+                groundNormal = rayHit.normal;
                 float mf = Mathf.Clamp(Mathf.SmoothStep(0, materialBumpFactor, velLocal.z / 10), 0, scaledTravel);
                 // Random per-step bump for the raycast suspension, up to a tenth of the material
                 // bump factor. It grows with forward speed and is zero when reversing.
