@@ -1436,9 +1436,7 @@ public class IRDSWheel : MonoBehaviour
 
         // float.Epsilon keeps the division defined when the wheel speed is zero.
         float numer = Mathf.Max(wMagnitud, float.Epsilon);
-        float b = LVelocity.z;
-        float rwm = -b / numer;
-        return rwm * t;
+        return -LVelocity.z / numer * t;
     }
 
     /// <summary>
@@ -1456,8 +1454,7 @@ public class IRDSWheel : MonoBehaviour
         // pi instead of dividing by zero.
         if (u == 0)
             u = float.Epsilon;
-        float a = (Mathf.Atan(LVelocity.x / u)) * t * t;
-        return a;
+        return Mathf.Atan(LVelocity.x / u) * t * t;
     }
 
     /// <summary>
